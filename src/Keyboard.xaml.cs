@@ -187,8 +187,7 @@ namespace PopupKeyboard
             // The loop count must equal the pool length, which is 10 here.
             for (int i = 0; i < 10; i++)
             {
-                int x = NextIndex(chars.Length);
-                char xchar = chars[x];
+                char xchar = chars[NextIndex(chars.Length)];
                 // Removing the drawn character shrinks the pool by one, so each digit is used
                 // exactly once. This relies on the pool holding no duplicates: Replace drops every
                 // copy, the pool would run out early, and NextIndex(0) would throw.
@@ -204,8 +203,7 @@ namespace PopupKeyboard
             string result = "";
             for (int i = 0; i < 26; i++)
             {
-                int x = NextIndex(chars.Length);
-                char xchar = chars[x];
+                char xchar = chars[NextIndex(chars.Length)];
                 chars = chars.Replace(xchar.ToString(), "");
                 result += xchar;
             }
@@ -220,8 +218,7 @@ namespace PopupKeyboard
             string result = "";
             for (int i = 0; i < 32; i++)
             {
-                int x = NextIndex(chars.Length);
-                char xchar = chars[x];
+                char xchar = chars[NextIndex(chars.Length)];
                 chars = chars.Replace(xchar.ToString(), "");
                 result += xchar;
             }
