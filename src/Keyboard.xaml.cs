@@ -349,8 +349,7 @@ namespace PopupKeyboard
             {
                 // Key labels are always a single character, so the host can tell typed text from
                 // the control words "return", "back" and "clear".
-                string s = (sender as Button).Content.ToString();
-                OnKeyClick.Invoke(this, s);
+                OnKeyClick.Invoke(this, (sender as Button).Content.ToString());
             }
             catch (Exception)
             {
